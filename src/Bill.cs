@@ -40,7 +40,7 @@ public class Bill : CollectableType {
         Missions.Instance.AddBills(numBills);
 
         //Log de analitycs
-        LabCave.Bridge.logEventGoogleAnalytics("BucksBalanceChange", "Gameplay+" + numBills, (GameData.LoadBill() + GameAttribute.gameAttribute.bill).ToString(), null);
+        AlleTro.Bridge.logEventGoogleAnalytics("BucksBalanceChange", "Gameplay+" + numBills, (GameData.LoadBill() + GameAttribute.gameAttribute.bill).ToString(), null);
 
         if (controller.particles != null)
             controller.particles.EnableBill (transform.position);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 using System.Collections.Generic;
 using I2.Loc;
 
@@ -38,6 +37,7 @@ public class Missions : MonoBehaviour {
 	public const string totalShieldsKey="USE_SHIELD";
 
 	public static Missions instance;
+	public int playerJumpFences;
     private Dictionary<string, float> missionsProgress;
     private Dictionary<string, float> oneRaceMissionsProgress;
     private List<string> oneActionMissions;
