@@ -43,8 +43,12 @@ public class Item : MonoBehaviour {
 		SetState (active);
 	}
 
+	/// <summary>
+	/// Hides the object once it is taken; itemActive stays as it was, since the pickups read it
+	/// after their base pickup has hidden them.
+	/// </summary>
 	protected void HideObj(){
-		Disable ();
+		gameObject.SetActive (false);
 	}
 
 	private void SetState(bool active){
