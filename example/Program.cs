@@ -9,7 +9,7 @@ public static class Program {
 
 	public const float FrameTime = 1f / 30f;
 
-	private static readonly KeyCode[] Keys = { KeyCode.LeftArrow, KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.UpArrow, KeyCode.LeftArrow };
+	private static readonly KeyCode[] Keys = { KeyCode.LeftArrow, KeyCode.RightArrow, KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.LeftArrow, KeyCode.UpArrow };
 
 	public static int Main(string[] args){
 		Engine.Reset ();
@@ -19,8 +19,8 @@ public static class Program {
 			GameSettingsValidator.SetGameSettings ();
 		Wait (1f);
 		Debug.Log ("Road laid: " + scene.patternSystem.GetLoadingComplete ());
-		Race (scene, 30f, false);
-		Race (scene, 75f, true);
+		Race (scene, 40f, false);
+		Race (scene, 90f, true);
 		Debug.Log ("Balances: " + GameData.LoadCoin () + " coins, " + GameData.LoadBill () + " bills");
 		PrintMissions ();
 		return 0;

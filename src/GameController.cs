@@ -28,7 +28,7 @@ public class GameController : MonoBehaviour {
 
 	public float billTime;
 	public float billMinTime = 4f;
-	public float billOdds = 40f;
+	public float billOdds = 70f;
 	public float collectTime;
 	public float collectMinTime = 8f;
 	public float collectOdds = 50f;
