@@ -17,7 +17,7 @@ public class ControllerEnemyRandom : Controller {
 			running = false;
 			return;
 		}
-		if (!running && player.transform.position.z > transform.position.z)
+		if (!running && player.GetBoxMin ().z > GetBoxMax ().z)
 			running = true;
 		if (running)
 			transform.Translate (Vector3.forward * (GameAttribute.gameAttribute.speed + chaseSpeed) * Time.deltaTime, Space.World);
