@@ -17,6 +17,7 @@ public abstract class GameTest {
 		scene = Scene.Build ();
 		game = scene.gameController;
 		player = scene.player;
+		GameAttribute.gameAttribute.startLife = 3;
 		Step (0.1f);
 	}
 
