@@ -507,6 +507,7 @@ public class ParticlesSystem : MonoBehaviour
 	{
 		if (bill != null)
 		{			
+			bill.transform.position = new Vector3(pos.x, pos.y + billY, pos.z);
 			bill.SetActive(true);					
 			StartCoroutine(DisableBill());
 		}
