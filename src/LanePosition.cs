@@ -26,8 +26,12 @@ public class LanePosition {
 		get { return 0.5f; }
 	}
 
+	/// <summary>
+	/// A lane change ends 0.3 short of an outer lane's centre (the side move turns back past the
+	/// centre), or within 0.3 of the middle lane's.
+	/// </summary>
 	public float MovementThreshold {
-		get { return 0.3f; }
+		get { return this == Middle ? 0.3f : -0.3f; }
 	}
 
 	/// <summary>
