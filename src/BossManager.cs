@@ -127,6 +127,7 @@ public class BossManager : MonoBehaviour
         TimerManager.Instance.RemoveAllTimersFrom(this);
         bossAppearances = 0;
         SoundManager.Instance.ChangeMusicTo("MainMusic", 1.0f);
+        if (selectedBoss != null) selectedBoss.AbortBehaviour();
         resetSelectedBoss();
         timeSinceLastBossAppearance = 0.0f;
     }
