@@ -62,6 +62,7 @@ public class BomberBossBehaviour : BossBehaviour
         behaviourFinished();
         perception.StopBehaviour();
         bossDefeated = false;
+        bossStarted = false;
 
         for (int i = 0; i < fleeFromPlayerParticles.Length; i++)
         {
