@@ -65,10 +65,6 @@ public class PatternSystem : MonoBehaviour {
 		return loadingComplete;
 	}
 
-	public int ActiveObstacleCount {
-		get { return activeObstacles.Count; }
-	}
-
 	public void AddActiveObstacle(GameObject obstacle){
 		activeObstacles.Add (obstacle);
 	}
