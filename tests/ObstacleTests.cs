@@ -146,18 +146,10 @@ public class ObstacleTests : GameTest {
 		Assert.Equal (3, A.life);
 	}
 
-	static MovingObstacle Car(GameObject road, float x, float z){
-		MovingObstacle car = Scene.Item<MovingObstacle> (road, "Car", x, z, Item.TypeItem.Moving_Obstacle);
-		car.gameObject.AddComponent<AudioSource> ();
-		Scene.Child (car.gameObject, "Wheels").AddComponent<Animator> ();
-		Scene.Set (car, "speedMove", 6f);
-		return car;
-	}
-
 	[Fact]
 	public void MovingCarDrivesOnceTheRacePlaysUntilItMeetsAnObstacle(){
 		GameObject road = Pattern ();
-		Car (road, -2.5f, 10);
+		Scene.MovingCar (road, -2.5f, 10);
 		Block (road, -2.5f, 16);
 		Play (road);
 		MovingObstacle car = At<MovingObstacle> (-2.5f, 10);
@@ -187,9 +179,9 @@ public class ObstacleTests : GameTest {
 	public void MovingCarStopsForThePlayerPoliceAndWhenTheRaceStops(){
 		GameObject road = Pattern ();
 		Police (road, -2.5f, 5);
-		Car (road, -2.5f, 30);
-		Car (road, 0, 25);
-		Car (road, 2.5f, 30);
+		Scene.MovingCar (road, -2.5f, 30);
+		Scene.MovingCar (road, 0, 25);
+		Scene.MovingCar (road, 2.5f, 30);
 		Play (road);
 		MovingObstacle hit = At<MovingObstacle> (-2.5f, 30), rammed = At<MovingObstacle> (0, 25), free = At<MovingObstacle> (2.5f, 30);
 		Step (2f);
@@ -247,19 +239,10 @@ public class ObstacleTests : GameTest {
 		Assert.Equal ("HitDead", SoundManager.Instance.played[SoundManager.Instance.played.Count - 1]);
 	}
 
-	static VerticalObstacle Rock(GameObject road, float x, float z){
-		VerticalObstacle rock = Scene.Item<VerticalObstacle> (road, "Rock", x, z, Item.TypeItem.Vertical_Obstacle);
-		rock.particlesVerticalFalling = Scene.Effect (rock.gameObject, "Falling", 1f).gameObject;
-		rock.particlesVerticalCrashing = Scene.Effect (rock.gameObject, "Crashing", 1f).gameObject;
-		rock.textureVerticalCrashing = Scene.Child (rock.gameObject, "CrashTexture");
-		Scene.Set (rock, "speedMove", 10f);
-		return rock;
-	}
-
 	[Fact]
 	public void RockFallsInItsTimeWindowsNearThePlayerAndLeavesItsCrash(){
 		GameObject road = Pattern ();
-		Rock (road, -2.5f, 25);
+		Scene.FallingRock (road, -2.5f, 25);
 		game.verticalObstacleIniTime = 4;
 		game.verticalObstacleMinTime = 4;
 		game.verticalObstacleMoreTime = 11;
@@ -303,7 +286,7 @@ public class ObstacleTests : GameTest {
 	[Fact]
 	public void PropsThrownByACarOrAChasingPoliceCarFlyHighAndSoundNearThePlayer(){
 		GameObject road = Pattern ();
-		Car (road, -2.5f, 20);
+		Scene.MovingCar (road, -2.5f, 20);
 		Scene.Item<Throw> (road, "Cones", -2.5f, 21, Item.TypeItem.Throw);
 		Police (road, 2.5f, 10);
 		Scene.Item<Throw> (road, "Cones", 2.5f, 16, Item.TypeItem.Throw);
