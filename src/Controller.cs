@@ -26,6 +26,7 @@ public class Controller : MonoBehaviour {
 	public int fullMultiply = 10;
 
 	private Position positionStand = Position.Middle;
+	private Position positionLast = Position.Middle;
 	private float verticalSpeed;
 	private bool ramp;
 	private bool dead;
@@ -55,6 +56,10 @@ public class Controller : MonoBehaviour {
 			ChangeLane (1);
 		if (Input.GetKeyDown (KeyCode.UpArrow) && !isJump)
 			SetForceMag (jumpSpeed);
+		if (sideHit) {
+			sideHit = false;
+			positionStand = positionLast;
+		}
 		Drive ();
 		UpdatePowerUps ();
 	}
@@ -64,9 +69,11 @@ public class Controller : MonoBehaviour {
 	/// </summary>
 	public void ResetPlayer(){
 		transform.position = new Vector3 (LanePosition.Middle.CentralLanePosition, 0, 0);
-		positionStand = Position.Middle;
+		positionStand = positionLast = Position.Middle;
 		verticalSpeed = 0;
 		isJump = ramp = dead = sideHit = false;
+		if (billMultiplyTime > 0)
+			GameController.Instance.billOdds = billOdds;
 		sprintTime = magnetTime = multiplyTime = coinMultiplyTime = billMultiplyTime = shieldTime = 0;
 		if (particles != null)
 			particles.DisableAll ();
@@ -82,6 +89,7 @@ public class Controller : MonoBehaviour {
 		int lane = (int)positionStand + step;
 		if (lane < 0 || lane >= LanePosition.Lanes.Length)
 			return;
+		positionLast = positionStand;
 		positionStand = (Position)lane;
 		SoundManager.Instance.Play ("Swap");
 	}
@@ -93,19 +101,36 @@ public class Controller : MonoBehaviour {
 		float laneX = LanePosition.Lanes[(int)positionStand].CentralLanePosition;
 		float side = laneChangeSpeed * Time.deltaTime;
 		pos.x = Mathf.Abs (laneX - pos.x) <= side ? laneX : pos.x + Mathf.Sign (laneX - pos.x) * side;
+		if (pos.x == laneX)
+			positionLast = positionStand;
+		float ground = GroundHeight (pos);
+		if (!isJump && pos.y > ground)
+			SetForceMag (0);
 		if (isJump) {
 			pos.y += verticalSpeed * Time.deltaTime;
 			verticalSpeed -= gravity * Time.deltaTime;
-			if (pos.y <= 0)
-				Land (ref pos);
+			if (verticalSpeed < 0 && pos.y <= ground)
+				Land (ref pos, ground);
 		}
 		transform.position = pos;
 		GameAttribute.gameAttribute.distance += step;
 		Missions.Instance.AddDistance (step);
 	}
 
-	private void Land(ref Vector3 pos){
-		pos.y = 0;
+	/// <summary>
+	/// The top of the nearest enabled Ground collider below the car (a ramp obstacle's top), else
+	/// the road's 0.
+	/// </summary>
+	private float GroundHeight(Vector3 pos){
+		RaycastHit hit;
+		Vector3 origin = new Vector3 (pos.x, GetBoxCenter ().y, pos.z);
+		if (Physics.Raycast (new Ray (origin, Vector3.down), out hit, origin.y, LayerMask.GetMask ("Ground")))
+			return hit.collider.bounds.max.y;
+		return 0;
+	}
+
+	private void Land(ref Vector3 pos, float ground){
+		pos.y = ground;
 		verticalSpeed = 0;
 		isJump = false;
 		if (ramp && particles != null)

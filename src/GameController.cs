@@ -74,6 +74,8 @@ public class GameController : MonoBehaviour {
 		GameAttribute.gameAttribute.ResetRace ();
 		GameAttribute.gameAttribute.isPlaying = true;
 		player.ResetPlayer ();
+		if (player.particles != null)
+			player.particles.EnableDerrapeInicial ();
 		Missions.Instance.ResetMissionAttributes ();
 		BoosterManager.Instance.InitBoosterTimes ();
 		playing = true;
@@ -85,7 +87,7 @@ public class GameController : MonoBehaviour {
 
 	private void OnPlayerDead(){
 		waitingSaveMe = true;
-		GameAttribute.gameAttribute.isPlaying = false;
+		GameAttribute.gameAttribute.pause = true;
 		Debug.Log ("Player dead: save me or finish");
 	}
 
@@ -97,7 +99,7 @@ public class GameController : MonoBehaviour {
 			return;
 		waitingSaveMe = false;
 		GameAttribute.gameAttribute.life = GameAttribute.gameAttribute.startLife;
-		GameAttribute.gameAttribute.isPlaying = true;
+		GameAttribute.gameAttribute.pause = false;
 		Missions.Instance.OnPlayerUsesSaveMe ();
 		Debug.Log ("Save me: the race goes on");
 		if (OnPlayerUsedSaveMe != null)

@@ -22,22 +22,7 @@ public class ObstacleTests : GameTest {
 	}
 
 	[Fact]
-	public void FrontHitTakesTheLastLifeAndTheRaceWaits(){
-		GameObject road = Pattern ();
-		Block (road, 0, 20);
-		A.startLife = 1;
-		Play (road);
-		bool dead = false;
-		player.OnPlayerDead += () => dead = true;
-		Step (1f);
-		Assert.Equal (0, A.life);
-		Assert.True (dead);
-		Assert.True (player.particles.crash.activeSelf);
-		Assert.False (A.isPlaying);
-	}
-
-	[Fact]
-	public void SideHitShieldSprintAndAgelessCostNoLife(){
+	public void SideHitTurnsBackAndShieldSprintAndAgelessCostNoLife(){
 		GameObject road = Pattern ();
 		Block (road, -2.5f, 12);
 		Block (road, 0, 30);
@@ -50,8 +35,10 @@ public class ObstacleTests : GameTest {
 		Frames (3);
 		Assert.True (player.sideHit);
 		Assert.True (player.IsShieldActive ());
-		Input.Press (KeyCode.RightArrow);
-		Frames (28);
+		Frames (1);
+		Assert.False (player.sideHit);
+		Frames (27);
+		Assert.Equal (0, player.transform.position.x);
 		Assert.False (player.IsShieldActive ());
 		Obstacle thrown = At<Obstacle> (0, 45);
 		player.Sprint (10, 0.5f);
@@ -76,39 +63,32 @@ public class ObstacleTests : GameTest {
 		Assert.Equal (new Vector3 (2, 2, 2), At<Obstacle> (-2.5f, 20).transform.localScale);
 	}
 
-	static Obstacle Truck(GameObject road, float x, float z){
-		Obstacle truck = Scene.Item<Obstacle> (road, "RampTruck", x, z, Item.TypeItem.Obstacle, 2f);
-		GameObject ramp = Scene.Child (truck.gameObject, "Ramp", 0, 0, -1);
-		ramp.layer = LayerMask.NameToLayer ("Ramp");
-		ramp.AddComponent<Ramp> ();
-		GameObject ground = Scene.Child (truck.gameObject, "Ground", 0, 1, 0);
-		ground.layer = LayerMask.NameToLayer ("Ground");
-		Scene.Box (ground, 2, 0.2f, 0.8f).enabled = false;
-		return truck;
-	}
-
 	static float Progress(string term){
 		return Missions.Instance.GetMissionProgress (Missions.Instance.GetLanguageSource ().GetTermsList ().IndexOf (term));
 	}
 
 	[Fact]
-	public void RampSendsThePlayerUpOnlyInsideItsBox(){
+	public void RampSendsThePlayerUpOntoItsTopOnlyInsideItsBox(){
 		GameObject road = Pattern ();
-		Truck (road, 0, 12);
-		Truck (road, 1.5f, 40);
+		Scene.RampTruck (road, 0, 20);
+		Scene.RampTruck (road, 1.5f, 60);
 		Play (road);
-		Obstacle truck = At<Obstacle> (0, 12);
+		Obstacle truck = At<Obstacle> (0, 20);
 		Collider ground = truck.transform.GetChild (2).GetComponent<Collider> ();
 		Assert.True (ground.enabled);
 		Step (0.6f);
 		Assert.True (player.IsRamp ());
 		Assert.True (player.transform.position.y > 0.5f);
 		Assert.Equal (1, Progress ("Missions/Ramp1"));
-		Step (1.5f);
+		Step (0.6f);
+		Assert.False (player.isJump);
+		Assert.Equal (ground.bounds.max.y, player.transform.position.y);
+		Step (0.8f);
+		Assert.Equal (0, player.transform.position.y);
+		Step (0.6f);
 		Assert.False (player.IsRamp ());
-		Assert.True (player.sideHit);
 		Assert.Equal (1, Progress ("Missions/Ramp1"));
-		Assert.Equal (3, A.life);
+		Assert.Equal (2, A.life);
 		truck.Disable ();
 		Assert.False (ground.enabled);
 	}

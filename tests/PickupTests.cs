@@ -132,6 +132,10 @@ public class PickupTests : GameTest {
 		Step (0.6f);
 		Assert.Equal (2, game.billMultiplyValue);
 		Assert.Equal (100, game.billOdds);
+		game.Finish ();
+		Play (road);
+		Assert.Equal (30, game.billOdds);
+		Step (0.6f);
 		game.billMinTime = 5;
 		game.raceTime = 10;
 		first.Enable ();
