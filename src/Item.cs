@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Base of every track object: it takes part in the race while active, and its BoxCollider gives its
-/// world box.
+/// Base of every track object: it takes part in the race, and its models show, while active; its
+/// BoxCollider gives its world box.
 /// </summary>
 public class Item : MonoBehaviour {
 
@@ -36,11 +36,15 @@ public class Item : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Shows or hides one of a Booster's child items, taking it in or out of the race with it.
+	/// Shows or hides one of a Booster's child items through its own Enable or Disable, so its rules
+	/// still apply.
 	/// </summary>
 	public void SetItemActive(bool active){
 		gameObject.SetActive (active);
-		SetState (active);
+		if (active)
+			Enable ();
+		else
+			Disable ();
 	}
 
 	/// <summary>
@@ -56,6 +60,11 @@ public class Item : MonoBehaviour {
 		Collider box = GetComponent<Collider> ();
 		if (box != null)
 			box.enabled = active;
+		foreach (Transform child in transform) {
+			Renderer model = child.GetComponent<Renderer> ();
+			if (model != null)
+				model.enabled = active;
+		}
 	}
 
 	protected Vector3 GetBoxMin(){

@@ -151,7 +151,24 @@ public class PatternSystem : MonoBehaviour {
 		}
 		foreach (TunnelObj tunnelObj in p.pattern.GetComponentsInChildren<TunnelObj>())
 			tunnelObj.Enable ();
+		StartCoroutine (StartPickupAnimations (p.pattern));
 		makingComplexPattern = false;
+	}
+
+	/// <summary>
+	/// Starts the turning and pulsing that the pickups' settings ask for, a frame later, once their
+	/// Start has kept the back's scale.
+	/// </summary>
+	private IEnumerator StartPickupAnimations(GameObject pattern){
+		yield return 0;
+		foreach (CollectableType pickup in pattern.GetComponentsInChildren<CollectableType>()) {
+			if (pickup.itemRotate)
+				pickup.ItemInitRotate ();
+			if (pickup.itemBackRotate)
+				pickup.ItemBackInitRotate ();
+			if (pickup.itemBackScale)
+				pickup.ItemBackInitScale ();
+		}
 	}
 
 	/// <summary>

@@ -50,6 +50,22 @@ public class ObstacleTests : GameTest {
 	}
 
 	[Fact]
+	public void ObstaclesLaidWhileItemsAreOffShowNothingUntilEnabled(){
+		GameObject road = Pattern ();
+		Block (road, 0, 20);
+		Scene.MovingCar (road, 2.5f, 20);
+		Scene.Item<Throw> (road, "Cones", -2.5f, 20, Item.TypeItem.Throw);
+		Play (road);
+		scene.patternSystem.ShouldInstantiateItems = false;
+		Step (0.5f);
+		ObstacleType[] laid = System.Array.FindAll (Object.FindObjectsOfType<ObstacleType> (), o => o.transform.position.z > 200);
+		Assert.Equal (3, laid.Length);
+		Assert.All (laid, o => Assert.False (o.GetComponentInChildren<Renderer> ().enabled));
+		laid[0].Enable ();
+		Assert.True (laid[0].GetComponentInChildren<Renderer> ().enabled);
+	}
+
+	[Fact]
 	public void ObstaclesGrowInOnlyDuringTheTutorial(){
 		GameObject road = Pattern ();
 		Block (road, -2.5f, 20).transform.localScale = new Vector3 (2, 2, 2);

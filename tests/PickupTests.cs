@@ -185,9 +185,27 @@ public class PickupTests : GameTest {
 		}
 		Assert.False (player.IsShieldActive ());
 		GameData.SaveTutorial (false);
-		shield = Scene.Collectable<Shield> (root, "Shield", 0, 80, Item.TypeItem.ItemShield, 0, 1);
-		shield.Enable ();
-		Assert.False (On (shield));
+		Booster booster = Scene.Item<Booster> (root, "Booster", 0, 80, Item.TypeItem.ItemBooster);
+		booster.appearanceProbability = 100;
+		shield = Scene.Collectable<Shield> (booster.gameObject, "Shield", 0, 0, Item.TypeItem.ItemShield, 0, 1);
+		booster.boosterTypeProbabilities = new Booster.TypeProbability[]{ new Booster.TypeProbability { item = shield, probability = 100 } };
+		game.raceTime = 100;
+		booster.Enable ();
+		Assert.False (On (shield) || Model (shield, "Model").GetComponent<Renderer> ().enabled);
+	}
+
+	[Fact]
+	public void PickupsTurnTheirModelAndTurnAndPulseTheirBackWhileInTheRace(){
+		Scene.Collectable<Sprint> (road, "Sprint", 2.5f, 40, Item.TypeItem.ItemSprint, 10, 1);
+		Play (road);
+		Step (0.5f);
+		Sprint sprint = Object.FindObjectsOfType<Sprint> ().First (s => s.transform.position.z == 40);
+		Assert.NotEqual (Quaternion.identity, sprint.model.transform.rotation);
+		Assert.NotEqual (Quaternion.identity, sprint.back.transform.rotation);
+		Assert.InRange (sprint.back.transform.localScale.y, 0.3f, 0.99f);
+		sprint.Disable ();
+		Assert.Equal (Quaternion.identity, sprint.model.transform.rotation);
+		Assert.Equal (Vector3.one, sprint.back.transform.localScale);
 	}
 
 	[Fact]

@@ -134,8 +134,10 @@ namespace UnityEngine {
 		}
 		public Quaternion rotation {
 			get => _parent == null ? lr : _parent.rotation * lr;
-			set => lr = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
+			set => lr = _parent == null ? Unit(value) : Quaternion.Inverse(_parent.rotation) * Unit(value);
 		}
+		// As the engine does, a rotation set is normalized; a zero quaternion (a Quaternion field's default) becomes identity.
+		static Quaternion Unit(Quaternion q) { float m = (float)Math.Sqrt(Quaternion.Dot(q, q)); return m > 0 ? new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m) : Quaternion.identity; }
 		public Vector3 localPosition { get => lp; set => lp = value; }
 		public Quaternion localRotation { get => lr; set => lr = value; }
 		public Vector3 localScale { get => ls; set => ls = value; }
