@@ -74,6 +74,7 @@ public class BossTests : GameTest {
 		Assert.Equal (-10f, boss.transform.position.y);
 		Assert.True (scene.patternSystem.ShouldInstantiateItems);
 		Step (29.7f);
+		Assert.Equal (5, GameAttribute.gameAttribute.coins);
 		Assert.Null (Boss);
 		Step (0.2f);
 		Assert.NotNull (Boss);

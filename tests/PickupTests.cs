@@ -64,7 +64,7 @@ public class PickupTests : GameTest {
 	[Fact]
 	public void CoinsShowTheMultiplierModelWhileTheCoinMultiplierLasts(){
 		CoinMultiplier multiplier = Scene.Collectable<CoinMultiplier> (road, "CoinX2", 0, 8, Item.TypeItem.ItemCoinMultiplyX2, 2, 1);
-		Scene.Set (multiplier, "coinMaterial", scene.coinMaterial);
+		Scene.Set (multiplier, "coinMaterial", Scene.coinMaterial);
 		Scene.Set (multiplier, "multiplierColor", Color.yellow);
 		Scene.Coin (road, 2.5f, 45);
 		Play (road);
@@ -72,7 +72,7 @@ public class PickupTests : GameTest {
 		Coin coin = Object.FindObjectsOfType<Coin> ()[0];
 		Assert.Equal (2, game.coinMultiplyValue);
 		Assert.True (Model (coin, "Multiplier").activeSelf && !Model (coin, "Standard").activeSelf);
-		Assert.Equal (Color.yellow, scene.coinMaterial.color);
+		Assert.Equal (Color.yellow, coin.model.GetComponent<Renderer> ().sharedMaterial.color);
 		Step (1);
 		Assert.Equal (1, game.coinMultiplyValue);
 		Assert.True (Model (coin, "Standard").activeSelf && !Model (coin, "Multiplier").activeSelf);

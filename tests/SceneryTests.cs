@@ -135,6 +135,7 @@ public class SceneryTests : GameTest {
 		Near (p.crashNitroPos, p.crashNitro.transform.localPosition);
 		Step (0.55f);
 		Assert.False (p.crashSideCar.activeSelf || p.crashNitro.activeSelf || p.fallRamp.activeSelf);
+		Assert.False (p.crashText.activeInHierarchy || p.crashSideCarText.activeInHierarchy || p.crashNitroText.activeInHierarchy);
 	}
 
 	[Fact]
