@@ -22,8 +22,6 @@ namespace UnityEngine {
 	public class Renderer : Component { public bool enabled = true; public Material sharedMaterial; }
 	public class MeshRenderer : Renderer { }
 	public class Material : Object { public Color color = Color.white; public Material() { name = "Material"; } }
-	public class Texture : Object { }
-	public class Texture2D : Texture { }
 	public class AudioSource : Behaviour { }
 	public class ParticleEmitter : Component { public bool enabled; }
 
@@ -32,7 +30,6 @@ namespace UnityEngine {
 		public float speed = 1f;
 		public void SetTrigger(string name) { if (!triggers.Contains(name)) triggers.Add(name); }
 		public void ResetTrigger(string name) => triggers.Remove(name);
-		public bool IsTriggerSet(string name) => triggers.Contains(name);
 	}
 
 	public class Animation : Behaviour {
@@ -42,14 +39,10 @@ namespace UnityEngine {
 	}
 
 	public class ParticleSystem : Component {
-		bool playing, paused;
 		public float duration { get; set; } = 5f;
 		public bool enableEmission = true;
-		public bool isPlaying => playing;
-		public bool isPaused => paused;
-		public void Play() { playing = true; paused = false; }
-		public void Pause() { if (playing) paused = true; playing = false; }
-		public void Stop() { playing = paused = false; }
+		public void Play() { }
+		public void Pause() { }
 	}
 
 	public class ScriptableObject : Object {
@@ -57,10 +50,7 @@ namespace UnityEngine {
 	}
 
 	public struct RaycastHit {
-		public Vector3 point { get; internal set; }
-		public float distance { get; internal set; }
 		public Collider collider { get; internal set; }
-		public Transform transform => collider?.transform;
 	}
 
 	public static class Physics {
@@ -73,7 +63,7 @@ namespace UnityEngine {
 				if (!Slab(ray.origin.x, ray.direction.x, lo.x, hi.x, ref near, ref far) || !Slab(ray.origin.y, ray.direction.y, lo.y, hi.y, ref near, ref far)
 					|| !Slab(ray.origin.z, ray.direction.z, lo.z, hi.z, ref near, ref far) || box.Contains(ray.origin) || near >= best) continue;
 				best = near;
-				hitInfo = new RaycastHit { point = ray.origin + ray.direction * near, distance = near, collider = b };
+				hitInfo = new RaycastHit { collider = b };
 			}
 			return hitInfo.collider != null;
 		}
@@ -97,10 +87,6 @@ namespace UnityEngine {
 				if (!layers.TryGetValue(layerName, out int l)) layers[layerName] = l = layers.Count;
 				return l;
 			}
-		}
-		public static string LayerToName(int layer) {
-			lock (layers) foreach (var kv in layers) if (kv.Value == layer) return kv.Key;
-			return "";
 		}
 		public static int GetMask(params string[] layerNames) { int m = 0; foreach (var n in layerNames) m |= 1 << NameToLayer(n); return m; }
 	}

@@ -9,10 +9,9 @@ namespace UnityEngine {
 		public static float time => (float)now;
 		public static float timeScale { get; set; } = 1f;
 		public static float smoothDeltaTime => deltaTime;
-		public static int frameCount => Engine.Frame;
 	}
 
-	public enum KeyCode { None, LeftArrow, RightArrow, UpArrow, DownArrow, Space, Escape, Return, A, D, W, S }
+	public enum KeyCode { LeftArrow, RightArrow, UpArrow }
 
 	public static class Input {
 		internal static HashSet<KeyCode> next = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
@@ -24,13 +23,7 @@ namespace UnityEngine {
 		static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
 		static T Get<T>(string key, T def) => prefs.TryGetValue(key, out var v) && v is T t ? t : def;
 		public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
-		public static float GetFloat(string key, float defaultValue = 0f) => Get(key, defaultValue);
-		public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
 		public static void SetInt(string key, int value) => prefs[key] = value;
-		public static void SetFloat(string key, float value) => prefs[key] = value;
-		public static void SetString(string key, string value) => prefs[key] = value ?? "";
-		public static bool HasKey(string key) => prefs.ContainsKey(key);
-		public static void DeleteKey(string key) => prefs.Remove(key);
 		public static void DeleteAll() => prefs.Clear();
 		public static void Save() { }
 	}
@@ -50,12 +43,10 @@ namespace UnityEngine {
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute {
-		public readonly float min, max;
-		public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+		public RangeAttribute(float min, float max) { }
 	}
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute {
-		public readonly Type requiredComponent;
-		public RequireComponent(Type requiredComponent) { this.requiredComponent = requiredComponent; }
+		public RequireComponent(Type requiredComponent) { }
 	}
 	[AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute {
 		public string fileName { get; set; }
@@ -63,8 +54,6 @@ namespace UnityEngine {
 		public int order { get; set; }
 	}
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class SpaceAttribute : Attribute {
-		public readonly float height;
-		public SpaceAttribute() : this(8f) { }
-		public SpaceAttribute(float height) { this.height = height; }
+		public SpaceAttribute(float height) { }
 	}
 }

@@ -42,7 +42,6 @@ namespace UnityEngine {
 		}
 		public Transform transform => _transform;
 		public GameObject gameObject => this;
-		public bool CompareTag(string t) => tag == t;
 		public bool activeSelf => active;
 		public bool activeInHierarchy => active && (_transform.parent == null || _transform.parent.gameObject.activeInHierarchy);
 		public void SetActive(bool value) {
@@ -57,8 +56,7 @@ namespace UnityEngine {
 			return c;
 		}
 		public T GetComponent<T>() { foreach (var c in comps) if (c is T t) return t; return default; }
-		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-		public T GetComponentInChildren<T>(bool includeInactive) { var a = GetComponentsInChildren<T>(includeInactive); return a.Length > 0 ? a[0] : default; }
+		public T GetComponentInChildren<T>() { var a = GetComponentsInChildren<T>(false); return a.Length > 0 ? a[0] : default; }
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) {
 			var r = new List<T>();
@@ -85,7 +83,6 @@ namespace UnityEngine {
 		public bool CompareTag(string t) => go.tag == t;
 		public T GetComponent<T>() => go.GetComponent<T>();
 		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
-		public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
 		public Collider collider => go.GetComponent<Collider>();
@@ -142,8 +139,8 @@ namespace UnityEngine {
 		public Quaternion localRotation { get => lr; set => lr = value; }
 		public Vector3 localScale { get => ls; set => ls = value; }
 		public Vector3 lossyScale => _parent == null ? ls : Vector3.Scale(_parent.lossyScale, ls);
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-		public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
+		public Vector3 eulerAngles { set => rotation = Quaternion.Euler(value); }
+		public Vector3 localEulerAngles { set => lr = Quaternion.Euler(value); }
 		public Vector3 forward => rotation * Vector3.forward;
 		public Transform parent {
 			get => _parent;
@@ -161,15 +158,11 @@ namespace UnityEngine {
 		}
 		internal void Adopt(Transform child) { child._parent = this; children.Add(child); }
 		internal void Detach() { _parent?.children.Remove(this); _parent = null; }
-		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
 		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 		public void Translate(Vector3 translation) => Translate(translation, Space.Self);
 		public void Translate(Vector3 translation, Space relativeTo) => position += relativeTo == Space.World ? translation : rotation * translation;
-		public void Rotate(Vector3 eulers, Space relativeTo) {
-			if (relativeTo == Space.Self) lr = lr * Quaternion.Euler(eulers);
-			else rotation = Quaternion.Euler(eulers) * rotation;
-		}
+		public void Rotate(Vector3 eulers, Space relativeTo) => lr = lr * Quaternion.Euler(eulers);
 		public void RotateAround(Vector3 point, Vector3 axis, float angle) {
 			Quaternion q = Quaternion.AngleAxis(angle, axis);
 			position = point + q * (position - point);
