@@ -192,13 +192,15 @@ public class BomberBossBehaviour : BossBehaviour
     }
 
     /// <summary>
-    /// Shared cleanup for every exit path; it removes the timers, the defeat handler, lane changes
-    /// and bomb launching.
+    /// Shared cleanup for every exit path; it removes the timers, the start, entrance and defeat
+    /// handlers, lane changes and bomb launching.
     /// </summary>
     protected void behaviourFinished()
     {
         TimerManager.Instance.RemoveAllTimersFrom(this);
         perception.OnEnemyReachedMaximunDistanceToPlayer -= BossDefeated;
+        perception.OnEnemyReachedMinimunDistanceToPlayer -= StartBehaviour;
+        perception.OnEnemyIsInCustomRange -= playBossEntrance;
         randomMovementBehaviour.StopBehaviour();
         bombLauncher.StopBehaviour();
     }

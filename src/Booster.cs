@@ -57,7 +57,7 @@ public class Booster : CollectableType
                 if (CheckBoosterAvailability(boosterTypeProbabilities[i].item))
                     SetBooster(boosterTypeProbabilities[i].item);
 
-                else //Se o booster está em cooldown, tenta achar outro booster                        
+                else if (System.Array.Exists(boosterTypeProbabilities, b => b.probability > 0 && CheckBoosterAvailability(b.item))) //Se o booster está em cooldown, tenta achar outro booster                        
                     SelectBooster();
                 
                 return;                

@@ -246,7 +246,7 @@ public class BossManager : MonoBehaviour
 
     public void OnPlayerUsedSaveMe()
     {
-        if (BossIsOnScene)
+        if (BossHasAppeared)
         {
             if (SoundManager.Instance != null) SoundManager.Instance.ChangeMusicTo("MainMusic", 1.0f);
             selectedBoss.AbortBehaviour();

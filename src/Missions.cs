@@ -57,6 +57,7 @@ public class Missions : MonoBehaviour {
     private int scoreMultiply=1;
 
     private LanguageSource source;
+    private List<string> missionTerms;
 
     public delegate void MissionCompletedEventHandler(int missionIndex);
     public event MissionCompletedEventHandler OnMissionCompleted;
@@ -137,6 +138,7 @@ public class Missions : MonoBehaviour {
     /// </summary>
     private void ImportMissions(LanguageSource source) {
 		missions=new List<MissionData>();
+		missionTerms=new List<string>();
 		List<string> termsList=source.GetTermsList();
         foreach(var term in termsList) {
 			var descriptions=source.GetTermData(term).Description.Split(',');
@@ -145,6 +147,7 @@ public class Missions : MonoBehaviour {
 				var vParse=int.TryParse(descriptions[1], out v);
 				if(vParse) {
 					missions.Add(new MissionData(descriptions[0], v));
+					missionTerms.Add(term);
 				} else {
 					Debug.LogWarning("Error parsing a term of I2");
 				}
@@ -304,11 +307,10 @@ public class Missions : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Indexes all terms of the source, including ones ImportMissions skipped, so it matches a
-    /// mission index only when every term is a mission.
+    /// The term a mission was imported from, by mission index.
     /// </summary>
     public string GetKey(int numMission) {
-        return source.GetTermsList()[numMission];
+        return missionTerms[numMission];
     }
 
     public LanguageSource GetLanguageSource() {

@@ -3,6 +3,8 @@ using System.Collections;
 
 public class Obstacle : ObstacleType
 {
+	private Vector3 fullScale;
+
 	void Start(){
 		base.Start();
 		SetItemType();
@@ -83,7 +85,9 @@ public class Obstacle : ObstacleType
 	/// in about ten frames. Example: scale 2 grows by 0.2 per frame.
 	/// </summary>
 	private IEnumerator EnableScaling(){
-		Vector3 scale = transform.localScale;
+		// The first run keeps the full scale, so a run cut short is not taken as the target.
+		if(fullScale == Constants.VectorZero) fullScale = transform.localScale;
+		Vector3 scale = fullScale;
 		float incX = scale.x/10;
 		float incY = scale.y/10;
 		float incZ = scale.z/10;

@@ -97,6 +97,10 @@ public class BossTests : GameTest {
 		Assert.True (bosses.BossIsOnScene);
 		Assert.Null (Boss);
 		Assert.True (scene.patternSystem.ShouldInstantiateItems);
+		GameAttribute.gameAttribute.life = 0;
+		Step (0.5f);
+		game.SaveMe ();
+		Assert.True (bosses.BossIsOnScene);
 		scene.patternSystem.itemsPerFrame = 1000;
 		Step (0.1f);
 		BomberBossBehaviour first = Boss;
@@ -126,6 +130,19 @@ public class BossTests : GameTest {
 		Step (5);
 		Assert.DoesNotContain (Object.FindObjectsOfType<Obstacle> (), bomb => bomb.transform.position.y == 0);
 		Assert.Equal (1, bosses.GameLevel);
+	}
+
+	[Fact]
+	public void ABossCutShortOnItsWayStartsItsAttackOnceWhenShownAgain(){
+		GameAttribute.gameAttribute.ageless = true;
+		Race (true);
+		Step (9);
+		Assert.False (Boss.BossStarted);
+		GameAttribute.gameAttribute.life = 0;
+		Step (0.5f);
+		game.SaveMe ();
+		Step (21);
+		Assert.Equal (5, Object.FindObjectsOfType<Obstacle> ().Length);
 	}
 
 	[Fact]

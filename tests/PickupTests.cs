@@ -241,7 +241,7 @@ public class PickupTests : GameTest {
 	}
 
 	[Fact]
-	public void TheBoosterPassesOverAnItemInCooldown(){
+	public void TheBoosterPassesOverAnItemInCooldownAndShowsNoneWhenAllAreInCooldown(){
 		game.Play ();
 		Booster booster = Scene.Item<Booster> (root, "Booster", 0, 100, Item.TypeItem.ItemBooster);
 		booster.appearanceProbability = 100;
@@ -256,6 +256,9 @@ public class PickupTests : GameTest {
 		booster.Enable ();
 		Assert.NotSame (first, booster.boosterTypeProbabilities.Single (p => p.item.gameObject.activeSelf).item);
 		game.raceTime = 107;
+		booster.Enable ();
+		Assert.DoesNotContain (booster.boosterTypeProbabilities, p => p.item.gameObject.activeSelf);
+		game.raceTime = 109.5f;
 		booster.Enable ();
 		Assert.DoesNotContain (booster.boosterTypeProbabilities, p => p.item.gameObject.activeSelf);
 	}
