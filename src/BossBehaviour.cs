@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 using AlleTro;
 using AlleTro.Timer;
 
@@ -68,7 +67,7 @@ public abstract class BossBehaviour : MonoBehaviour
         AlleTro.Bridge.logEventGoogleAnalytics("Game",
                                                "Level" + difficulty + "_Boss",
                                                "Start" + (GameData.IsFirstTimeUse() ? "_ftue" : string.Empty),
-                                               (List<string>)null);
+                                               null);
     }
 
     protected void stopBehaviour()
@@ -76,7 +75,7 @@ public abstract class BossBehaviour : MonoBehaviour
         AlleTro.Bridge.logEventGoogleAnalytics("Game",
                                                "Level" + difficulty + "_Boss",
                                                "End" + (GameData.IsFirstTimeUse() ? "_ftue" : string.Empty),
-                                               (List<string>)null);
+                                               null);
     }
 
     /// <summary>

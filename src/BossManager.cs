@@ -2,7 +2,6 @@ using UnityEngine;
 using AlleTro;
 using AlleTro.Timer;
 using System.Collections;
-using System.Collections.Generic;
 
 /// <summary>
 /// Decides when a boss appears, keeps one instance per prefab and tracks the level count for
@@ -148,7 +147,7 @@ public class BossManager : MonoBehaviour
             Bridge.logEventGoogleAnalytics("Game",
                                                "Level" + bossAppearances, 
                                                "End" + (GameData.IsFirstTimeUse() ? "_ftue" : string.Empty),
-                                               (List<string>)null);
+                                               null);
         }
         else 
         {
@@ -188,7 +187,7 @@ public class BossManager : MonoBehaviour
         Bridge.logEventGoogleAnalytics("Game",
                                                "Level" + (bossAppearances + 1),
                                                "Start" + (GameData.IsFirstTimeUse() ? "_ftue" : string.Empty),
-                                               (List<string>)null);
+                                               null);
         resetSelectedBoss();
     }
 

@@ -14,7 +14,7 @@ public class JumpableObstacle : MonoBehaviour
 		// The tag check comes first so only the player's collider is searched for a Controller.
 		if (collider.tag == "Player")
 		{
-			Controller controller = (Controller)collider.GetComponent<Controller>();
+			Controller controller = collider.GetComponent<Controller>();
 			// Only counts if the player is already in the air when entering the trigger.
 			if(controller.isJump) {
 				Missions.instance.playerJumpFences++;

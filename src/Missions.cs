@@ -79,12 +79,12 @@ public class Missions : MonoBehaviour {
         instance = this;
         missionsProgress = new Dictionary<string, float>()
         {
-            { totalDistKey, (float)GameData.LoadTotalDistance() },
-            { totalPoliceHitsKey, (float)GameData.LoadTotalPoliceHits() },
-            { totalFullMultiplysKey, (float)GameData.LoadTotalFullMultiplys() },
-            { totalMagicBoxKey, (float)GameData.LoadTotalMagicBoxes() },
-            { totalImpulsesKey, (float)GameData.LoadTotalImpulses() },
-            { totalShieldsKey, (float)GameData.LoadTotalShields() }
+            { totalDistKey, GameData.LoadTotalDistance() },
+            { totalPoliceHitsKey, GameData.LoadTotalPoliceHits() },
+            { totalFullMultiplysKey, GameData.LoadTotalFullMultiplys() },
+            { totalMagicBoxKey, GameData.LoadTotalMagicBoxes() },
+            { totalImpulsesKey, GameData.LoadTotalImpulses() },
+            { totalShieldsKey, GameData.LoadTotalShields() }
         };
 
         oneRaceMissionsProgress = new Dictionary<string, float>()
@@ -112,12 +112,12 @@ public class Missions : MonoBehaviour {
     /// Reloads the saved totals and clears the per-run counters.
     /// </summary>
     private void StartMissionAttributes() {
-        missionsProgress[totalDistKey] = (float)GameData.LoadTotalDistance();
-        missionsProgress[totalPoliceHitsKey] = (float)GameData.LoadTotalPoliceHits();
-        missionsProgress[totalFullMultiplysKey] = (float)GameData.LoadTotalFullMultiplys();
-        missionsProgress[totalMagicBoxKey] = (float)GameData.LoadTotalMagicBoxes();
-        missionsProgress[totalImpulsesKey] = (float)GameData.LoadTotalImpulses();
-        missionsProgress[totalShieldsKey] = (float)GameData.LoadTotalShields();
+        missionsProgress[totalDistKey] = GameData.LoadTotalDistance();
+        missionsProgress[totalPoliceHitsKey] = GameData.LoadTotalPoliceHits();
+        missionsProgress[totalFullMultiplysKey] = GameData.LoadTotalFullMultiplys();
+        missionsProgress[totalMagicBoxKey] = GameData.LoadTotalMagicBoxes();
+        missionsProgress[totalImpulsesKey] = GameData.LoadTotalImpulses();
+        missionsProgress[totalShieldsKey] = GameData.LoadTotalShields();
 
         ResetMissionAttributes();
     }

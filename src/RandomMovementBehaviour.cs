@@ -63,7 +63,7 @@ public class RandomMovementBehaviour : MonoBehaviour
         {
             result = LanePosition.Lanes[UnityEngine.Random.Range(0, LanePosition.Lanes.Length)];
         }
-        while ((object)result == (object)movementController.CurrentLane);
+        while (result == movementController.CurrentLane);
 
         return result;
     }
