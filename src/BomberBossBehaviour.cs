@@ -40,7 +40,6 @@ public class BomberBossBehaviour : BossBehaviour
         movementController = GetComponent<MovementController>();
         timerManager = TimerManager.Instance;
         bombLauncher = GetComponent<BombLauncher>();
-        timerManager = TimerManager.Instance;
         perception = GetComponent<EnemyPerception>();
     }
 

@@ -144,8 +144,7 @@ public class Missions : MonoBehaviour {
 			var descriptions=source.GetTermData(term).Description.Split(',');
 			if(descriptions.Length==2) {
 				int v;
-				var vParse=int.TryParse(descriptions[1], out v);
-				if(vParse) {
+				if(int.TryParse(descriptions[1], out v)) {
 					missions.Add(new MissionData(descriptions[0], v));
 					missionTerms.Add(term);
 				} else {
@@ -168,33 +167,32 @@ public class Missions : MonoBehaviour {
             bool isLastMissionInGroup = false;
             for (int i = firstMissionInGroup; i < lastMissionInGroup; i++)
             {
-                int numMission = i;
                 var missionData = missions[i];
                 if(!GameData.LoadMissionDone(i)){
                     // Set when any mission in the group is still open; the group completes only
                     // after a frame where all three were already saved as done.
                     isLastMissionInGroup = true;
                     if (GameController.instace.IsPlaying()) {
-                        CheckOneRaceMission(missionData.key, missionData.amount, numMission);
+                        CheckOneRaceMission(missionData.key, missionData.amount, i);
                         if (missionData.key == useCarKey) {
-                            CheckUseCarMission(missionData.amount, numMission);
+                            CheckUseCarMission(missionData.amount, i);
                         }
                     } else {
                         if(missionData.key == nitroKey) {
-                            CheckNitroMission(missionData.amount, numMission);
+                            CheckNitroMission(missionData.amount, i);
                         }
                         if (missionData.key == shieldKey) {
-                            CheckShieldMission(missionData.amount, numMission);
+                            CheckShieldMission(missionData.amount, i);
                         }
                         if(missionData.key == multScoreKey) {
-                            CheckMultScoreMission(missionData.amount, numMission);
+                            CheckMultScoreMission(missionData.amount, i);
                         }
                     }
-                    CheckMultipleRacesMission(missionData.key, missionData.amount, numMission);
+                    CheckMultipleRacesMission(missionData.key, missionData.amount, i);
 				} else {
                     // Fires every frame for each done mission in the current group, not just once.
                     if (OnMissionCompleted != null)
-                        OnMissionCompleted(numMission);
+                        OnMissionCompleted(i);
                 }
             }
 			if(!isLastMissionInGroup) {

@@ -18,7 +18,7 @@ public class Obstacle : ObstacleType
 		base.Enable();
 		PatternSystem.instance.AddActiveObstacle(gameObject);
 		// Any earlier scaling run is stopped first so two runs never fight over localScale.
-		base.StopCoroutine("EnableScaling");
+		StopCoroutine("EnableScaling");
 		if(GameController.Instance.IsDoingTutorial() && gameObject.activeSelf){
 			StartCoroutine("EnableScaling");
 		}
