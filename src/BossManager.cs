@@ -110,7 +110,7 @@ public class BossManager : MonoBehaviour
         // Keeps the first level recorded for this game; OnPlay clears it for the next game.
         if (levelReachedLastGame == string.Empty)
         {
-            levelReachedLastGame = gameLavelAsString;
+            levelReachedLastGame = gameLevelAsString;
         }
         ResetAll();
     }
@@ -232,7 +232,7 @@ public class BossManager : MonoBehaviour
     public int GameLevel
     { get { return BossIsOnScene ? bossAppearances : bossAppearances + 1; } }
 
-    private string gameLavelAsString
+    private string gameLevelAsString
     {
         get { return (BossIsOnScene ? "Boss" : "Level") + GameLevel.ToString(); }
     }

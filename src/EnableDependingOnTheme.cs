@@ -14,10 +14,10 @@ public class EnableDependingOnTheme : MonoBehaviour {
         // Leaves i at the array length when the current theme is not listed.
         for(; i<themesWhereTargetsWillBeEnabled.Length && themesWhereTargetsWillBeEnabled[i]!=PatternSystem.instance.CurrentThemeId; i++) ;
         // Targets are turned off in every theme that is not listed, not left alone.
-        enableObejctsIf(i<themesWhereTargetsWillBeEnabled.Length);
+        enableObjectsIf(i<themesWhereTargetsWillBeEnabled.Length);
     }
 
-    private void enableObejctsIf(bool condition) {
+    private void enableObjectsIf(bool condition) {
         for(int i=0; i<targetObjects.Length; i++) {
             targetObjects[i].SetActive(condition);
         }

@@ -30,11 +30,11 @@ public class FollowPlayerBehaviour : MonoBehaviour
         {
             // Starts a new timer on every frame while lanes differ, so several FollowPlayer calls
             // can be pending during the delay.
-            startFollowinPlayer();
+            startFollowingPlayer();
         }
     }
 
-    private void startFollowinPlayer()
+    private void startFollowingPlayer()
     {
         if (copyMovementDelay > 0.0f)
         {

@@ -125,8 +125,8 @@ public class Missions : MonoBehaviour {
     public void ResetMissionAttributes()
     {
         // Keys are copied first because writing to a dictionary while enumerating its keys throws.
-        List<string> listeNeasted = new List<string>(oneRaceMissionsProgress.Keys);
-        foreach (var s in listeNeasted)
+        List<string> keys = new List<string>(oneRaceMissionsProgress.Keys);
+        foreach (var s in keys)
         {
             oneRaceMissionsProgress[s] = 0f;
         }
